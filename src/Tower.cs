@@ -190,7 +190,7 @@ namespace ZombiePokerDefense
                             // 7 give type 3, and 8 and 9 give 4, which is clamped to 3.
                             objBullet[nCount].BulletType = m_nTowerNumber / 2;
 
-                            if (objBullet[nCount].BulletType > 3)
+                            if (m_nTowerNumber / 2 > 3)
                             {
                                 objBullet[nCount].BulletType = 3;
                             }

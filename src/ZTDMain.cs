@@ -154,8 +154,8 @@ namespace ZombiePokerDefense
 						Global.ReadSavedFile();
 						// Cleared so the menu's choice is not taken again next frame.
 						m_objMainScreen.ResetRetFlag();
-						m_objPlayScreen.SoundEffects = Options.SoundEffects;
-						m_objPlayScreen.Difficulty = Options.Difficulty;
+						m_objPlayScreen.SoundEffects = Global.SoundEffects;
+						m_objPlayScreen.Difficulty = Global.Difficulty;
 						m_objPlayScreen.Init();
 						m_nGamePhase = 2;
 
