@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using EasyStorage;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -112,6 +113,21 @@ namespace ZombiePokerDefense.Tests
             {
                 ExceptionDispatchInfo.Throw(error);
             }
+        }
+
+        static ContentManager m_objContent;
+
+        /// <summary>
+        /// Runs the game once, so that every class's content is loaded, and keeps a content
+        /// manager of its own.
+        /// </summary>
+        public static ContentManager Content()
+        {
+            if (m_objContent == null)
+            {
+                Run(game => m_objContent = new ContentManager(game.Services));
+            }
+            return m_objContent;
         }
 
         /// <summary>

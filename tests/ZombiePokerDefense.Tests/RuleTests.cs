@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
 using Xunit;
 using static ZombiePokerDefense.Tests.Harness;
 
@@ -11,21 +10,10 @@ namespace ZombiePokerDefense.Tests
     /// </summary>
     public class RuleTests
     {
-        static ContentManager m_objContent;
-
-        static RuleTests()
-        {
-            Run(game =>
-            {
-                Pixel(game, 0, 0);
-                m_objContent = new ContentManager(game.Services);
-            });
-        }
-
         static PlayScreen NewGame()
         {
             PlayScreen play = new PlayScreen();
-            play.Load(m_objContent, "Content");
+            play.Load(Content(), "Content");
             play.Init();
             return play;
         }
