@@ -229,14 +229,23 @@ namespace ZombiePokerDefense.Tests
         }
 
         [Fact]
-        public void PlayBuildsTheDealtTowerAtTheCursorSendsTheWaveAndLeavesWithB()
+        public void PlayTakesTheSavedSettingsBuildsTheDealtTowerAtTheCursorSendsTheWaveAndLeavesWithB()
         {
             NoSaveFile();
+            Global.ReadSavedFile();
+            Global.Difficulty = 2;
+            Global.SoundEffects = false;
+            Global.WriteSavedFile();
+            // As after a restart: the Options screen has not been opened.
+            Options.Difficulty = 1;
+            Options.SoundEffects = true;
             Run(game =>
             {
                 ToMenu(game);
                 Choose(game, 0, 2);
                 PlayScreen play = Get<PlayScreen>(game, "m_objPlayScreen");
+                Assert.Equal(2, Get<int>(play, "m_nDifficulty"));
+                Assert.False(Get<bool>(play, "m_bSoundEffects"));
                 Tower[] towers = Get<Tower[]>(play, "m_objTowers");
                 Zombie[] zombies = Get<Zombie[]>(play, "m_objZombies");
                 Assert.Equal(new Color(40, 70, 40), Pixel(game, 5, 5));
