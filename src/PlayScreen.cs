@@ -200,6 +200,7 @@ namespace ZombiePokerDefense
             {
                 return 3;
             }
+            // High card, one pair or two pair.
             return nPairs;
         }
 
