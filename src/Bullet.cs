@@ -115,7 +115,7 @@ namespace ZombiePokerDefense
                         m_nBulletTime = 0;
                         m_nDistance = 0;
                         // For a vertical shot (equal X) no velocity is computed, and Update steps
-                        // Y down by the speed. This means vertical shots always travel downward.
+                        // Y by the speed toward the end point.
                         if (m_nStartX != m_nEndX)
                         {
                             int dy = m_nEndY - m_nStartY;
@@ -127,8 +127,8 @@ namespace ZombiePokerDefense
                             float cos = (float)Math.Cos(angle);
                             float sin = (float)Math.Sin(angle);
 
-                            // If dy is zero this chain sets nothing, but Update then moves X to
-                            // the right along the horizontal path instead.
+                            // If dy is zero this chain sets nothing, but Update then moves X
+                            // toward the end point along the horizontal path instead.
                             if (dy > 0 && dx > 0)
                             {
                                 m_fDX = m_nBulletSpeed * cos;
@@ -211,11 +211,11 @@ namespace ZombiePokerDefense
 
                 if (m_nStartX == m_nEndX)
                 {
-                    m_fY += m_nBulletSpeed;
+                    m_fY += (m_nEndY < m_nStartY) ? -m_nBulletSpeed : m_nBulletSpeed;
                 }
                 else if (m_nStartY == m_nEndY)
                 {
-                    m_fX += m_nBulletSpeed;
+                    m_fX += (m_nEndX < m_nStartX) ? -m_nBulletSpeed : m_nBulletSpeed;
                 }
                 else
                 {

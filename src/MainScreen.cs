@@ -122,16 +122,16 @@ namespace ZombiePokerDefense
                         m_nBlinkPhase++;
                         // Phases change every 100 ms of m_nBlinkTime, and after 12 changes, about
                         // 1.2 seconds, the chosen item is acted on.
-                        if ((m_nBlinkPhase & 1) == 0) // Even phases draw the item unselected.
-                        {
-                            nBlink = 0;
-                        }
                         if (m_nBlinkPhase >= 12)
                         {
                             // Fires once the blink finishes and sets the value Update returns
                             // while blinking.
                             GoToNextPhase();
                         }
+                    }
+                    if ((m_nBlinkPhase & 1) == 0) // Even phases draw the item unselected.
+                    {
+                        nBlink = 0;
                     }
                 }
                 if (nBlink == 0)

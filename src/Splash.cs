@@ -245,9 +245,6 @@ namespace ZombiePokerDefense
             {
                 if (m_nEyeBallTime >= m_nBetweenEyeBallMovements)
                 {
-                    // m_nEyeBallCycle is never reset, so later passes end right after one step,
-                    // since it is already 8 or more. The & 0x03 in Draw keeps the index in range
-                    // as it grows.
                     m_nEyeBallCycle++;
                     m_nEyeBallTime = 0;
                     // One eyeball pass covers 8 frames. Masking with 0x03 in Draw walks the four
@@ -263,6 +260,7 @@ namespace ZombiePokerDefense
                 if (m_nEyeBallTime > m_nBeforeEyeBallMovements)
                 {
                     m_nEyeBallTime = 0;
+                    m_nEyeBallCycle = 0;
                     m_bEyeBallWaiting = false;      // time to cycle to eyeball
                 }
             }

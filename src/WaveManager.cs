@@ -113,7 +113,7 @@ namespace ZombiePokerDefense
             {
                 for (int i = 0; i < objZombies.Length; ++i)
                 {
-                    objZombies[i].MillisecondsBetweenMoves = 35 + (2 - m_nDifficulty) * 5 + (nWhichWave) * 7;
+                    objZombies[i].MillisecondsBetweenMoves = 35 + (2 - m_nDifficulty) * 5 - (nWhichWave) * 7;
                     objZombies[i].PixelsPerMove = 6 + (2 - m_nDifficulty) + (nWhichWave) * 2 + ((random.Next() & 3));
                 }
                 m_nTimeBetweenReleases = 800;

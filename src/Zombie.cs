@@ -440,8 +440,8 @@ namespace ZombiePokerDefense
         }
 
         /// <summary>
-        /// Assign before InitPath, which picks different waypoints for set 4. Only set 4 changes
-        /// m_nMaxFrame, and assigning another set afterwards leaves it at 12.
+        /// Assign before InitPath, which picks different waypoints for set 4. Set 4 shows all 12
+        /// dying slots of a direction (frames 0 to 11), the other sets frames 0 to 8.
         /// </summary>
         public int Set
         {
@@ -449,8 +449,7 @@ namespace ZombiePokerDefense
             set 
             {
                 m_nWhichSet = value;
-                if (m_nWhichSet == 4)
-                    m_nMaxFrame = 12;
+                m_nMaxFrame = (m_nWhichSet == 4) ? 11 : 8;
             }
         }
 
@@ -913,7 +912,7 @@ namespace ZombiePokerDefense
                         case 4:
                             {
                                 m_nY += m_nPixelsPerMove;
-                                if (m_nY >= m_nEndX)
+                                if (m_nY >= m_nEndY)
                                 {
                                     m_nDirection++;
                                 }
@@ -1083,8 +1082,8 @@ namespace ZombiePokerDefense
                 }
                 else
                 {
-                    // Nine dying frames per direction. Direction 5 gives 36 to 44, and this folds
-                    // it to 18 to 26, the north block.
+                    // Sets 0 and 1 have nine dying frames per direction. Direction 5 gives 36 to
+                    // 44, and this folds it to 18 to 26, the north block.
                     nIndex = (m_nDirection - 1) * 9 + m_nFrameIndex;
                     if (nIndex >= 36)
                         nIndex -= 18;
@@ -1093,6 +1092,14 @@ namespace ZombiePokerDefense
                     nLeft = m_nX - nWidth / 2;
                     nHeight = m_objDie[nIndex].Height;
                     nTop = m_nY - nHeight / 2;
+
+                    // Sets 2 and 3 hold twelve slots per direction, folded like set 4 below.
+                    if (m_nWhichSet == 2 || m_nWhichSet == 3)
+                    {
+                        nIndex = (m_nDirection - 1) * 12 + m_nFrameIndex;
+                        if (nIndex >= 48)
+                            nIndex -= 24;
+                    }
 
                     switch (m_nWhichSet)
                     {

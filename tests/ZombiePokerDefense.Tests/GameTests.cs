@@ -273,6 +273,27 @@ namespace ZombiePokerDefense.Tests
         }
 
         [Fact]
+        public void ADyingZombieOfSetTwoShowsTheFramesOfItsOwnDirection()
+        {
+            Run(game =>
+            {
+                ToMenu(game);
+                Choose(game, 0, 2);
+                PlayScreen play = Get<PlayScreen>(game, "m_objPlayScreen");
+                Zombie zombie = Get<Zombie[]>(play, "m_objZombies")[0];
+                zombie.MillisecondsBetweenMoves = 100000;
+                zombie.Set = 2;
+                zombie.X = 900;
+                zombie.Y = 450;
+                Set(zombie, "m_bDying", true);
+                Set(zombie, "m_nFrameIndex", 0);
+                // Heading east, the second leg on the first play screen.
+                Set(zombie, "m_nDirection", 2);
+                Assert.Equal(new Color(80, 60, 40), Pixel(game, 900, 450));
+            });
+        }
+
+        [Fact]
         public void GameOverAsksForTheNameAndTheHallOfFameListsIt()
         {
             NoSaveFile();

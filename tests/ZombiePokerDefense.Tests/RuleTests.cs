@@ -165,6 +165,22 @@ namespace ZombiePokerDefense.Tests
         }
 
         [Fact]
+        public void LaterSubWavesOfTheSecondTierMoveFasterThanItsFirst()
+        {
+            SoundEffect[] sounds = Sounds();
+            Zombie[] zombies = Zombies();
+            WaveManager manager = new WaveManager();
+            manager.Difficulty = 1;
+            manager.Init();
+            Set(manager, "m_nWaveNumber", 15);
+            manager.NextWave(ref zombies, ref sounds);
+            Assert.Equal(40 + 10 - 7, zombies[0].MillisecondsBetweenMoves);
+            Set(manager, "m_nSubWave", 3);
+            manager.NextWave(ref zombies, ref sounds);
+            Assert.Equal(35 + 5 - 7, zombies[0].MillisecondsBetweenMoves);
+        }
+
+        [Fact]
         public void TowerAimsAtTheZombieFurthestAlongInRangeAndWaitsWhileNoneIs()
         {
             SoundEffect[] sounds = Sounds();
@@ -243,6 +259,22 @@ namespace ZombiePokerDefense.Tests
             Assert.Equal(300, bullet.Distance);
             bullet.Update(Time(10));
             Assert.False(bullet.Active);
+        }
+
+        [Theory]
+        [InlineData(-30, 0)]
+        [InlineData(0, -40)]
+        public void StraightShotsLeftOrUpFlyTowardTheirEnd(int nDX, int nDY)
+        {
+            Bullet bullet = new Bullet();
+            bullet.StartX = 100;
+            bullet.StartY = 100;
+            bullet.EndX = 100 + nDX;
+            bullet.EndY = 100 + nDY;
+            bullet.Active = true;
+            bullet.Update(Time(20));
+            Assert.Equal(100 + Math.Sign(nDX) * 20, Get<float>(bullet, "m_fX"));
+            Assert.Equal(100 + Math.Sign(nDY) * 20, Get<float>(bullet, "m_fY"));
         }
 
         [Fact]
