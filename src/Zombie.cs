@@ -1093,8 +1093,9 @@ namespace ZombiePokerDefense
                     nHeight = m_objDie[nIndex].Height;
                     nTop = m_nY - nHeight / 2;
 
-                    // Sets 2 and 3 hold twelve slots per direction, folded like set 4 below.
-                    if (m_nWhichSet == 2 || m_nWhichSet == 3)
+                    // Sets 2 to 4 have 12 frames per direction. Direction 5 gives 48 to 59, and
+                    // this folds it to 24 to 35.
+                    if (m_nWhichSet >= 2)
                     {
                         nIndex = (m_nDirection - 1) * 12 + m_nFrameIndex;
                         if (nIndex >= 48)
@@ -1125,12 +1126,6 @@ namespace ZombiePokerDefense
                             break;
                         case 4:
                             {
-                                // Set 4 has 12 frames per direction. Direction 5 gives 48 to 59,
-                                // and this folds it to 24 to 35.
-                                nIndex = (m_nDirection - 1) * 12 + m_nFrameIndex;
-                                if (nIndex >= 48)
-                                    nIndex -= 24;
-
                                 nWidth = m_objDie5[nIndex].Width * 2;
                                 nLeft = m_nX - nWidth / 2;
                                 nHeight = m_objDie5[nIndex].Height * 2;
