@@ -32,11 +32,11 @@ namespace ZombiePokerDefense
 		int m_nScreenWidth = 1280;
 		int m_nScreenHeight = 720;
 
-        bool m_bSound = true;
         /// <summary>
         /// m_bSound caches the music setting so leaving Options can tell whether the song must
         /// change.
         /// </summary>
+        bool m_bSound = true;
         bool m_bNowINeedToGetThemToLogin = false;
 	
 		int m_nGamePhase = 0;
@@ -48,7 +48,7 @@ namespace ZombiePokerDefense
             contentManager = new ContentManager(Services);
 
             // Gamer services component.
-			Components.Add(new Microsoft.Xna.Framework.GamerServices.GamerServicesComponent(this));
+			Components.Add(new GamerServicesComponent(this));
 
             // Event to check if setting fullscreen is done successfully.
 			graphics.PreparingDeviceSettings += 
@@ -244,8 +244,8 @@ namespace ZombiePokerDefense
                                 // Play sound.
                                 if (Global.Sound)
                                 {
-                                    Microsoft.Xna.Framework.Media.MediaPlayer.Play(Splash.m_objSplashAudio);
-                                    Microsoft.Xna.Framework.Media.MediaPlayer.IsRepeating = true;
+                                    MediaPlayer.Play(Splash.m_objSplashAudio);
+                                    MediaPlayer.IsRepeating = true;
                                 }
 
                             }
@@ -257,8 +257,8 @@ namespace ZombiePokerDefense
                             m_nGamePhase = 1;
                             if (Global.Sound)
                             {
-                                Microsoft.Xna.Framework.Media.MediaPlayer.Play(Splash.m_objSplashAudio);
-                                Microsoft.Xna.Framework.Media.MediaPlayer.IsRepeating = true;
+                                MediaPlayer.Play(Splash.m_objSplashAudio);
+                                MediaPlayer.IsRepeating = true;
                             }
                         }
 
@@ -269,8 +269,8 @@ namespace ZombiePokerDefense
                         m_nGamePhase = 1;
                         if (Global.Sound)
                         {
-                            Microsoft.Xna.Framework.Media.MediaPlayer.Play(Splash.m_objSplashAudio);
-                            Microsoft.Xna.Framework.Media.MediaPlayer.IsRepeating = true;
+                            MediaPlayer.Play(Splash.m_objSplashAudio);
+                            MediaPlayer.IsRepeating = true;
                         }
                     }
 
