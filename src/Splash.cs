@@ -41,10 +41,7 @@ namespace ZombiePokerDefense
         int m_nAButtonCycles = 8;       // how many cycles of A button toggles total
 
         int m_nBetweenBloodDrops = 2000;// how many milliseconds between drops of blood
-        /// <summary>
-        /// This is milliseconds per step of m_nBloodDropIncrement pixels, not per pixel.
-        /// </summary>
-        int m_nBloodDropSpeed = 50;     // how many million-seconds per pixel 
+        int m_nBloodDropSpeed = 50;     // how many milliseconds per step of m_nBloodDropIncrement pixels
         int m_nBloodDropIncrement = 10; // how many pixels steps for blood spots
 
         bool m_bBloodIsShowing = false; // is the blood supposed to be showing
@@ -62,8 +59,8 @@ namespace ZombiePokerDefense
         bool m_bEyeBallWaiting = true;  // are we waiting for eyeball trigger?
         int m_nEyeBallCycle = 0;        // is the cycle time for the eye cycle of eyes
 
-        int X1a = 973;                  // base x for Button
-        int Y1a = 254;                  // base Y for Button
+        int m_nEyeBallX = 973;          // x for the eyeball
+        int m_nEyeBallY = 254;          // y for the eyeball
 
         Game m_objGame;                 // I need access to the game object.    
 
@@ -148,7 +145,7 @@ namespace ZombiePokerDefense
 
             spriteBatch.Draw(
                 m_objEyeBalls[m_nEyeBallCycle & 0x03],
-                new Rectangle(X1a, Y1a, m_objEyeBalls[m_nEyeBallCycle & 0x03].Width, m_objEyeBalls[m_nEyeBallCycle & 0x03].Height),
+                new Rectangle(m_nEyeBallX, m_nEyeBallY, m_objEyeBalls[m_nEyeBallCycle & 0x03].Width, m_objEyeBalls[m_nEyeBallCycle & 0x03].Height),
                 Color.White);
 
             spriteBatch.Draw(ZTDMain.m_objLanmeVex, new Rectangle(90, 520, ZTDMain.m_objLanmeVex.Width, ZTDMain.m_objLanmeVex.Height), Color.White);
@@ -290,7 +287,6 @@ namespace ZombiePokerDefense
             // pressed ends up as the controlling player.
             for (PlayerIndex player = PlayerIndex.One; player <= PlayerIndex.Four; ++player)
             {
-                GamePadState state = GamePad.GetState(player);
                 if (GamePad.GetState(player).Buttons.A == ButtonState.Pressed)
                 {
                     m_objControllingPlayer = player;
