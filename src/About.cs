@@ -18,7 +18,7 @@ namespace ZombiePokerDefense
         /// </summary>
         public About()
         {
-            PressB.Start(260, 565, true);
+            PressB.Start(X1, Y1, true);
 
         }
         // Load the about screen content
@@ -111,10 +111,7 @@ namespace ZombiePokerDefense
         /// </summary>
         public int Update(GameTime gameTime)
         {
-            GamePadState OurGamePads = GamePad.GetState(Splash.ControllingPlayer);
-            GamePadDPad UsDPad = OurGamePads.DPad;
-
-            if (UsDPad.Right == ButtonState.Pressed || GamePad.GetState(Splash.ControllingPlayer).ThumbSticks.Left.X > 0.4 || GamePad.GetState(Splash.ControllingPlayer).ThumbSticks.Right.X > 0.4)
+            if (GamePad.GetState(Splash.ControllingPlayer).DPad.Right == ButtonState.Pressed || GamePad.GetState(Splash.ControllingPlayer).ThumbSticks.Left.X > 0.4 || GamePad.GetState(Splash.ControllingPlayer).ThumbSticks.Right.X > 0.4)
             {
 
                 // Edge trigger: the page changes once per push, not once per frame while held.

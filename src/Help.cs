@@ -108,10 +108,7 @@ namespace ZombiePokerDefense
         /// </summary>
         public int Update(GameTime gameTime)
         {
-            GamePadState OurGamePads = GamePad.GetState(Splash.ControllingPlayer);
-            GamePadDPad UsDPad = OurGamePads.DPad;
-
-            if (UsDPad.Right == ButtonState.Pressed || GamePad.GetState(Splash.ControllingPlayer).ThumbSticks.Left.X > 0.4 || GamePad.GetState(Splash.ControllingPlayer).ThumbSticks.Right.X > 0.4)
+            if (GamePad.GetState(Splash.ControllingPlayer).DPad.Right == ButtonState.Pressed || GamePad.GetState(Splash.ControllingPlayer).ThumbSticks.Left.X > 0.4 || GamePad.GetState(Splash.ControllingPlayer).ThumbSticks.Right.X > 0.4)
             {
 
                 // Latch so one push moves exactly one page.

@@ -92,7 +92,7 @@ namespace ZombiePokerDefense
             // Only one 52-pixel band of the highlighted strip is drawn, over the matching row of
             // the plain strip, so row N of both images must line up at N * 52. For index 2 the
             // band spans 104..156 in the source and sits at y 378.
-            spriteBatch.Draw(m_objOptionsOn, new Rectangle(200, 274 + (int)m_nSelectedIndex * 52, m_objOptionsOn.Width, 52), new Rectangle(0, m_nSelectedIndex * 52, m_objOptionsOn.Width, 52), Color.White);
+            spriteBatch.Draw(m_objOptionsOn, new Rectangle(200, 274 + m_nSelectedIndex * 52, m_objOptionsOn.Width, 52), new Rectangle(0, m_nSelectedIndex * 52, m_objOptionsOn.Width, 52), Color.White);
             BitmapFont.DrawString(spriteBatch, 200 + m_objOptionsOff.Width, 280, m_strDifficulty[m_nDifficulty]);
              if (m_bSound)
             {
