@@ -15,7 +15,7 @@ namespace ZombiePokerDefense
     /// </summary>
     class Bullet
     {
-        int m_nBulletType = 6*2; //  12;
+        int m_nBulletType = 12;
         int m_nBulletFrame;
         int m_nBulletSpeed = 10;
         int m_nBulletRange = 300;
@@ -122,7 +122,7 @@ namespace ZombiePokerDefense
                             int dx = m_nEndX - m_nStartX;
                             // The angle is taken from absolute values and the signs are added back
                             // per quadrant. With dx=30, dy=40 and speed 10 the step is (6, 8).
-                            float fTan = (float)Math.Abs(dy) / (float)Math.Abs(dx);
+                            float fTan = (float)Math.Abs(dy) / Math.Abs(dx);
                             float angle = (float)Math.Atan(fTan);
                             float cos = (float)Math.Cos(angle);
                             float sin = (float)Math.Sin(angle);
