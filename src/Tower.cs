@@ -207,11 +207,9 @@ namespace ZombiePokerDefense
                             objBullet[nCount].Active = true;
                             bFired = true;
 
-                            Random random = new Random();
-                            int nSound = random.Next() % 6;
                             // The sound depends only on the tower number, giving 0 to 4, so
                             // objSoundEffects needs at least five entries.
-                            nSound = m_nTowerNumber % 5;
+                            int nSound = m_nTowerNumber % 5;
 
                             if (nSound > 5)
                             {
