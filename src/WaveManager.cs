@@ -201,7 +201,7 @@ namespace ZombiePokerDefense
                         // If no slot is free, the release waits for a later interval and the timer
                         // restarts.
                         objZombies[i].InitPath(nWhichPlayScreen);
-                        objZombies[i].Health = objZombies[i].MaxHealth = objZombies[i].MaxHealth = 120 + (m_nWhichSet) * 30;
+                        objZombies[i].Health = objZombies[i].MaxHealth = 120 + (m_nWhichSet) * 30;
                         m_nZombiesInPlay++;
                         m_nZombiesToRelease--;
 
