@@ -422,8 +422,7 @@ namespace ZombiePokerDefense
                 int nWidth = m_objWalk[m_nLastIndex].Width / 2;
                 if (m_nWhichSet == 4)
                     nWidth *= 2;
-                int nX = m_nX + nWidth;
-                return nX;
+                return m_nX + nWidth;
             }
         }
 
@@ -434,8 +433,7 @@ namespace ZombiePokerDefense
                 int nHeight = m_objWalk[m_nLastIndex].Height / 2;
                 if (m_nWhichSet == 4)
                     nHeight *= 2;
-                int nY = m_nY + nHeight;
-                return nY;
+                return m_nY + nHeight;
             }
         }
 
@@ -510,7 +508,7 @@ namespace ZombiePokerDefense
         /// </summary>
         public bool IsAlive
         {
-            get { return (m_nDirection == 0) ? false : true; }
+            get { return m_nDirection != 0; }
         }
 
         /// <summary>
@@ -685,8 +683,8 @@ namespace ZombiePokerDefense
                         nHeight -= 30;
                     }
 
-                    int nPx = this.m_nX;
-                    int nPy = this.m_nY;
+                    int nPx = m_nX;
+                    int nPy = m_nY;
                     for (int i2 = 0; i2 < objBullet.Length; i2++)
                     {
                         // Only bullets aimed at this zombie can hit it. Other active bullets
@@ -788,16 +786,16 @@ namespace ZombiePokerDefense
                                     m_bEscaped = true;
                                     // Escape sound index is 12 plus 0, 2 or 3. The value 1 is
                                     // redrawn, so index 13 is never played here.
-                                    int nWhichArrow = 0;
-                                    Random objRandomArrow = new Random();
+                                    int nWhichEscapeSound = 0;
+                                    Random objRandomEscapeSound = new Random();
                                     do
                                     {
-                                        nWhichArrow = objRandomArrow.Next() & 3;
+                                        nWhichEscapeSound = objRandomEscapeSound.Next() & 3;
                                     }
-                                    while (nWhichArrow == 1);
+                                    while (nWhichEscapeSound == 1);
                                     if (m_bSoundEffects)
                                     {
-                                        objSoundEffects[12 + nWhichArrow].Play();
+                                        objSoundEffects[12 + nWhichEscapeSound].Play();
                                     }
                                     return 17;
                                 }
@@ -858,16 +856,16 @@ namespace ZombiePokerDefense
                                 {
                                     m_nDirection = 0;
                                     m_bEscaped = true;
-                                    int nWhichArrow = 0;
-                                    Random objRandomArrow = new Random();
+                                    int nWhichEscapeSound = 0;
+                                    Random objRandomEscapeSound = new Random();
                                     do
                                     {
-                                        nWhichArrow = objRandomArrow.Next() & 3;
+                                        nWhichEscapeSound = objRandomEscapeSound.Next() & 3;
                                     }
-                                    while (nWhichArrow == 1);
+                                    while (nWhichEscapeSound == 1);
                                     if (m_bSoundEffects)
                                     {
-                                        objSoundEffects[12 + nWhichArrow].Play();
+                                        objSoundEffects[12 + nWhichEscapeSound].Play();
                                     }
                                     return 17;
                                 }
@@ -926,16 +924,16 @@ namespace ZombiePokerDefense
                                 {
                                     m_nDirection = 0;
                                     m_bEscaped = true;
-                                    int nWhichArrow = 0;
-                                    Random objRandomArrow = new Random();
+                                    int nWhichEscapeSound = 0;
+                                    Random objRandomEscapeSound = new Random();
                                     do
                                     {
-                                        nWhichArrow = objRandomArrow.Next() & 3;
+                                        nWhichEscapeSound = objRandomEscapeSound.Next() & 3;
                                     }
-                                    while (nWhichArrow == 1);
+                                    while (nWhichEscapeSound == 1);
                                     if (m_bSoundEffects)
                                     {
-                                        objSoundEffects[12 + nWhichArrow].Play();
+                                        objSoundEffects[12 + nWhichEscapeSound].Play();
                                     }
                                     return 17;
                                 }
