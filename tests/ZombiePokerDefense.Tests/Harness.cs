@@ -203,6 +203,7 @@ namespace ZombiePokerDefense.Tests
         {
             volatile Color[] m_objFrame;
             volatile bool m_bWanted;
+            bool m_bArmed;
 
             public FrameReader(Game game)
                 : base(game)
@@ -217,10 +218,20 @@ namespace ZombiePokerDefense.Tests
                 return m_objFrame;
             }
 
+            /// <summary>
+            /// A frame asked for while one is being drawn is taken from the next one, which is
+            /// drawn after all that the test set before asking.
+            /// </summary>
+            public override void Update(GameTime gameTime)
+            {
+                m_bArmed = m_bWanted;
+            }
+
             public override void Draw(GameTime gameTime)
             {
-                if (m_bWanted)
+                if (m_bArmed)
                 {
+                    m_bArmed = false;
                     Color[] data = new Color[GraphicsDevice.PresentationParameters.BackBufferWidth * GraphicsDevice.PresentationParameters.BackBufferHeight];
                     GraphicsDevice.GetBackBufferData(data);
                     m_bWanted = false;
